@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class UIBackgroundSubTime : UIBackgroundSub
+{
+	private const int SET_MAX = 3;
+	private const float NIGHT = 0.33f;
+	private const float DAY = 0.66f;
+	
+	private int set_index;
+	private int set_offset;
+	
+	private int prevIndex;
+	
+	public UIBackgroundSubTime(UIBackground uiBackground) : base(uiBackground)
+	{
+	}
+	
+	public override void NextLevel(int level, bool flagLevelUp)
+	{
+		Debug.Log("UIBackgroundSubTime NextLevel : " + level + " set_index:" + set_index);
+		
+		// Needs at least SET_MAX*SET_MAX sprites, since the index reaches at most 2*3+0=6.
+		set_index = Random.Range(0, SET_MAX);
+		set_offset = 0;
+		prevIndex = GetSpriteIndex();
+		uiBackground.sprites[prevIndex].Show();
+		
+		Debug.Log("UIBackgroundSubTime NextLevel : " + level + " set_index:" + set_index);
+		
+		// changed is false, so MusicGame keeps the current track for the level.
+		uiBackground.TriggerChanged(false, level);
+	}
+	
+	public override void PlayTime(float remainTime, float maxTime)
+	{
+		float ratio = remainTime / maxTime;
+		int up;
+	}
+		
+	private int GetSpriteIndex()
+	{
+		// With set_index 2 and set_offset 1 this gives 2*3+1=7.
+		return set_index * SET_MAX + set_offset;
+	}
+	
+		
+}
