@@ -153,6 +153,7 @@ public class UITitle : MonoBehaviour
             if (topObj.name.Equals("Ranking")) 
 			{
                 SndPlayBgmScore();
+                topObj.SendMessage("Show");
             }
 			else if (topObj.name.Equals("Menu")) 
 			{
@@ -167,6 +168,12 @@ public class UITitle : MonoBehaviour
                     SndPlayBgmIntro_2();
                 }
             }
+
+        // The loading screen starts loading the chosen level as soon as it is on top.
+        if (topObj.name.Equals("Loading"))
+        {
+            topObj.SendMessage("Show");
+        }
     }
     
     /// <summary>
