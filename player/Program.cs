@@ -130,13 +130,14 @@ public static class Program
             s.Append("column |    0    1    2    3    4    5   (tap X = column*20, Y = row*20+10)\n");
         }
         UIStack stack = UnityEngine.Object.FindObjectOfType(typeof(UIStack)) as UIStack;
-        if (stack != null && stack.Count > 0)
+        GameObject top = stack != null && stack.Count > 0 ? stack.Top() : null;
+        if (top != null)
         {
-            s.Append("screen: " + stack.Top().name + "\n");
+            s.Append("screen: " + top.name + "\n");
         }
         foreach (GameObject go in Host.Objects)
         {
-            if (go.transform.parent == null) Describe(go, stack, s);
+            if (go.transform.parent == null) Describe(go, top, s);
         }
         return s.ToString();
     }
@@ -151,9 +152,9 @@ public static class Program
     }
 
     /// <summary>A title screen is described only while it is the stack's top.</summary>
-    static void Describe(GameObject go, UIStack stack, StringBuilder s)
+    static void Describe(GameObject go, GameObject top, StringBuilder s)
     {
-        if (!go.activeInHierarchy || (go.GetComponent<UIMover>() != null && go != stack.Top())) return;
+        if (!go.activeInHierarchy || (go.GetComponent<UIMover>() != null && go != top)) return;
         if (go.tag == "Panel") s.Append("panel: " + go.name + "\n");
         foreach (Component c in go.GetComponents<Component>())
         {
@@ -169,6 +170,6 @@ public static class Program
                 s.Append("flicker at column " + Mathf.FloorToInt(go.transform.position.x / 20 + 0.5f) + " row " + Mathf.FloorToInt(go.transform.position.y / 20 + 0.5f) + "\n");
             else if (c is EffectFadeAudio && go.GetComponent<AudioSource>().isPlaying) s.Append("music " + go.name + "\n");
         }
-        foreach (Transform child in go.transform) Describe(child.gameObject, stack, s);
+        foreach (Transform child in go.transform) Describe(child.gameObject, top, s);
     }
 }

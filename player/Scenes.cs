@@ -31,7 +31,7 @@ public static class Scenes
         UITitle title = Add<UITitle>(root, "UITitle");
         title.uiStack = stack;
 
-        title.uiMenu = Page(root, "Menu", "Play", "Scores", "How", "Ranking", "Social");
+        title.uiMenu = Page(root, "Menu", "Play", "Scores", "How", "Leaderboard", "Social");
         title.btnQuit = Button(title.uiMenu, "Quit");
         title.btnLinkStore = Button(title.uiMenu, "Store");
         UIInputLock menuLock = title.uiMenu.AddComponent<UIInputLock>();
@@ -153,7 +153,8 @@ public static class Scenes
         gameMgr.uiHideOfHUD = hudHide;
         uiHUD.scoreMgr = scoreMgr;
         uiHUD.gameMgr = gameMgr;
-        uiHUD.labelLevel = Text(hud, "Level");
+        uiHUD.uiLevel = Child(hud, "LevelPanel");
+        uiHUD.labelLevel = Text(uiHUD.uiLevel, "Level");
         uiHUD.labelScore = Text(hud, "Score");
         uiHUD.labelBestScore = Text(hud, "Best");
         uiHUD.scoreGage = Add<UIProgressBar>(hud, "ScoreGauge");
@@ -166,7 +167,6 @@ public static class Scenes
         uiHUD.sprTime = Sprite(hud, "TimeIcon");
         uiHUD.uiTop = Add<EZScreenPlacement>(hud, "Top");
         uiHUD.uiBottom = Add<EZScreenPlacement>(hud, "Bottom");
-        uiHUD.uiLevel = Child(hud, "LevelPanel");
         uiHUD.sndWarning = Music(hud, "Warning");
         Button(hud, "Pause");
 
@@ -205,7 +205,7 @@ public static class Scenes
         UINewFruit newFruit = uiGame.uiNewFruitObj.AddComponent<UINewFruit>();
         newFruit.gameMgr = gameMgr;
         newFruit.uiHideOfHUD = hudHide;
-        newFruit.srpiteOfFruits = FRUITS.Skip(4).Select(kind => Sprite(newFruit.gameObject, kind.ToString())).ToArray();
+        newFruit.srpiteOfFruits = new PackedSprite[0];
         uiGame.uiNoMoreMoveObj = Panel(uiObj, "NoMoreMove", false);
         uiGame.uiNoMoreMoveObj.AddComponent<UINoMoreMove>().btnOk = Button(uiGame.uiNoMoreMoveObj, "Ok");
 

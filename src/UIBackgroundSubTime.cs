@@ -34,7 +34,22 @@ public class UIBackgroundSubTime : UIBackgroundSub
 	public override void PlayTime(float remainTime, float maxTime)
 	{
 		float ratio = remainTime / maxTime;
+		// Each set runs day, evening, night as the time left falls below DAY and then NIGHT.
 		int up;
+		if (ratio > DAY) {
+			up = 0;
+		} else if (ratio > NIGHT) {
+			up = 1;
+		} else {
+			up = 2;
+		}
+		
+		if (up != set_offset) {
+			set_offset = up;
+			uiBackground.sprites[prevIndex].Fade(PackedSpriteFade.State.FromCurrentToOut);
+			prevIndex = GetSpriteIndex();
+			uiBackground.sprites[prevIndex].Fade(PackedSpriteFade.State.FromOutToIn);
+		}
 	}
 		
 	private int GetSpriteIndex()

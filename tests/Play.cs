@@ -21,12 +21,34 @@ static class Play
     }
 
     /// <summary>A game of that mode, started from the title as T2 does, in play with a full board.</summary>
-    public static void Game(Data.Mode mode)
+    public static void Game(Data.Mode mode, bool noAds = false)
     {
         Title();
+        GoogleMobileAds.Api.AdRequest.NoFill = noAds;
         Data.Instance.GameMode = mode;
         Run("press UITitle OnPlayInMenu", "press UITitle OnStartInPlay", "wait 8");
         Assert.Equal("Game", Host.SceneName);
+    }
+
+    /// <summary>A board with no line and no move, top row first.</summary>
+    public static readonly string[] STUCK =
+    {
+        "SA FB CO NBH SA FB", "CO NBH SA FB CO NBH", "SA FB CO NBH SA FB", "CO NBH SA FB CO NBH",
+        "SA FB CO NBH SA FB", "CO NBH SA FB CO NBH", "SA FB CO NBH SA FB", "CO NBH SA FB CO NBH"
+    };
+
+    /// <summary>The stuck board with the bottom rows replaced, top row first.</summary>
+    public static void LayBottom(params string[] rows)
+    {
+        Lay(STUCK.Take(Table.TABLE_ROW - rows.Length).Concat(rows).ToArray());
+    }
+
+    /// <summary>Reaches the level's goal with one line and waits for the complete panel's buttons.</summary>
+    public static string Complete()
+    {
+        LayBottom("SA SA FB SA CO NBH");
+        ScoreManager.Instance.PointInLevel = ScoreManager.Instance.GoalPointInLevel;
+        return Run(Tap(2, 0), Tap(3, 0), "wait 7");
     }
 
     /// <summary>Runs the commands and returns what `show` prints then.</summary>
@@ -46,16 +68,32 @@ static class Play
         return "tap " + column * 20 + " " + (row * 20 + 10);
     }
 
-    /// <summary>Gives the board's blocks the kinds written as `show` prints them, top row first.</summary>
+    /// <summary>
+    /// Lays out the board, top row first, in the kind initials `show` prints: each fruit that differs
+    /// goes back to its pool and a copy of the right prefab takes its node; a gem takes the kind.
+    /// </summary>
     public static void Lay(params string[] rows)
     {
         Table table = Find<Table>();
+        Block[] prefabs = Find<GameManager>().cachedBlocks;
         for (int i = 0; i < rows.Length; i++)
         {
             string[] cells = rows[i].Split(' ', StringSplitOptions.RemoveEmptyEntries);
             for (int column = 0; column < cells.Length; column++)
-                table.nodes[Table.TABLE_ROW - 1 - i, column].block.kind =
-                    Scenes.FRUITS.First(kind => new string(kind.ToString().Where(char.IsUpper).ToArray()) == cells[column]);
+            {
+                Table.Node node = table.nodes[Table.TABLE_ROW - 1 - i, column];
+                Block prefab = prefabs.First(b => new string(b.kind.ToString().Where(char.IsUpper).ToArray()) == cells[column]);
+                if (node.block is Gem)
+                {
+                    node.block.kind = prefab.kind;
+                }
+                else if (node.block.kind != prefab.kind)
+                {
+                    ObjectPoolManager.Instance.Unspawn(node.block.gameObject);
+                    node.block = ObjectPoolManager.Instance.Spawn(prefab.gameObject, node.Position).GetComponent<Block>();
+                    node.block.Node = node;
+                }
+            }
         }
     }
 

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static int frame;
+        internal static long yields;
         static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string pendingScene;
         static AsyncOperation pendingOperation;
@@ -74,16 +75,13 @@ namespace UnityEngine
                 if (Runs(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in all)
                 if (Runs(mb) && mb.started) Call(mb, "Update");
+            // Coroutines due this frame resume in the order of their waits' ends, then of their yields.
+            List<Coroutine> due = new List<Coroutine>();
             foreach (MonoBehaviour mb in all)
-            {
-                foreach (Coroutine co in mb.coroutines.ToArray())
-                {
-                    if (mb.destroyed || !mb.gameObject.activeInHierarchy) break;
-                    if (!mb.coroutines.Contains(co)) continue;
-                    if (co.frame < frame && Time.timeAsDouble >= co.resumeAt && (co.waitFor == null || co.waitFor.isDone))
-                        mb.Advance(co);
-                }
-            }
+                foreach (Coroutine co in mb.coroutines)
+                    if (co.frame < frame && Time.timeAsDouble >= co.resumeAt && (co.waitFor == null || co.waitFor.isDone)) due.Add(co);
+            foreach (Coroutine co in due.OrderBy(c => c.resumeAt).ThenBy(c => c.order))
+                if (!co.owner.destroyed && co.owner.gameObject.activeInHierarchy && co.owner.coroutines.Contains(co)) co.owner.Advance(co);
             foreach (MonoBehaviour mb in all)
                 if (Runs(mb) && mb.started) Call(mb, "LateUpdate");
             Input.touchList = new Touch[0];

@@ -209,8 +209,10 @@ namespace UnityEngine
 
     public class Coroutine
     {
+        internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal string methodName;
+        internal long order;
         internal double resumeAt;
         internal int frame;
         internal AsyncOperation waitFor;
@@ -247,6 +249,7 @@ namespace UnityEngine
                 return null;
             }
             Coroutine co = new Coroutine();
+            co.owner = this;
             co.routine = routine;
             co.methodName = methodName;
             coroutines.Add(co);
@@ -262,6 +265,7 @@ namespace UnityEngine
             if (!more) { coroutines.Remove(co); return; }
             object current = co.routine.Current;
             co.frame = Host.frame;
+            co.order = Host.yields++;
             co.resumeAt = current is WaitForSeconds ? Time.timeAsDouble + ((WaitForSeconds)current).seconds : 0;
             co.waitFor = current as AsyncOperation;
         }
