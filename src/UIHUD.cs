@@ -182,7 +182,7 @@ public class UIHUD : MonoBehaviour {
 		float value = (float)pointInLevel / (float)goalPointInLevel;
 		// Skips updates smaller than 1% to save redraws, but always writes zero so a new level
 		// resets the bar.
-		if( Mathf.Abs(levelGage.Value - value) > 0.01f || value == 0.0f) {
+		if( Mathf.Abs(scoreGage.Value - value) > 0.01f || value == 0.0f) {
 			scoreGage.Value = value;
 		}
 	}

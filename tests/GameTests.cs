@@ -97,7 +97,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G5_GoalCompletesTheLevelAndNextAddsTheNewFruit()
+    public void G5_GoalCompletesTheLevelAndNextStartsTheNext()
     {
         Play.Game(Data.Mode.CLASSIC);
         string screen = Play.Complete();
@@ -111,12 +111,22 @@ public class GameTests
         Assert.True(ScoreManager.Instance.BonusPoint > 0);
         Assert.Contains("text CompleteTotal: " + total.ToString("D8"), screen);
 
+        // Level 2 brings the grape, after the new-fruit screen.
         Assert.Contains("panel: NewFruit", Play.Run("press UILevelComplete Next"));
         screen = Play.Run("wait 5");
         Assert.Contains("text Level: 002", screen);
         Assert.Contains("text Score: " + total.ToString("D8"), screen);
         Assert.Contains(Play.Find<GameManager>().blocksDeck.Active, block => block.kind == Block.KIND.Grape);
         Assert.Equal(GameManager.State.PLAY, Play.Find<GameManager>().state);
+
+        // Level 3 changes the background and the music; level 4 shows an interstitial.
+        Play.Complete();
+        screen = Play.Run("press UILevelComplete Next", "wait 5");
+        Assert.Contains("text Level: 003", screen);
+        Assert.Contains("background Background1", screen);
+        Assert.Contains("music Classic2", screen);
+        Play.Complete();
+        Assert.Contains("Ad: interstitial shown", Play.Printed(() => Play.Run("press UILevelComplete Next", "wait 2")));
     }
 
     [Fact]
@@ -157,7 +167,9 @@ public class GameTests
         Assert.DoesNotContain("button Hint", screen);
         Assert.Contains("gauge TimeOut3Gauge", screen);
 
-        Assert.DoesNotContain("TimeOver", Play.Run("wait 170"));
+        screen = Play.Run("wait 170");
+        Assert.DoesNotContain("TimeOver", screen);
+        Assert.Contains("music Warning", screen);
         screen = Play.Run("wait 10");
         Assert.Contains("sprite CompleteTitle: TimeOver", screen);
         Assert.Contains("button Back", screen);
@@ -304,22 +316,24 @@ public class GameTests
     }
 
     [Fact]
-    public void G13_BoardWavesAndMusicAndBackgroundChangeEveryTwoLevels()
+    public void G13_SelectionFlickersScoreFloatsBoardWavesAndTracksPlay()
     {
         Play.Game(Data.Mode.CLASSIC);
         Assert.Contains("music Classic1", Program.Screen());
-        Play.Run("wait 20.5");
+        Play.LayBottom("SA SA FB SA CO NBH");
+        Assert.Contains("flicker at column 2 row 0", Play.Run(Play.Tap(2, 0)));
+
+        Assert.Contains("text ScoreEffect(Clone): #100", Play.Run(Play.Tap(3, 0), "wait 0.1"));
+        EffectScore effect = Host.Objects.Select(go => go.GetComponent<EffectScore>()).First(e => e != null && e.gameObject.activeInHierarchy);
+        float y = effect.transform.position.y;
+        Play.Run("wait 0.5");
+        Assert.True(effect.transform.position.y > y);
+
+        Play.Run("wait 21");
         Assert.Contains(Play.Find<Table>().nodes.Cast<Table.Node>(), node => node.block.wave.running);
 
-        for (int level = 1; level < 3; level++)
-        {
-            Play.Complete();
-            Assert.Contains("music LevelComplete", Program.Screen());
-            Play.Run("press UILevelComplete Next", "wait 5");
-        }
-        string screen = Play.Run("wait 2");
-        Assert.Contains("text Level: 003", screen);
-        Assert.Contains("background Background1", screen);
-        Assert.Contains("music Classic2", screen);
+        Assert.Contains("music GameOver", GameOver());
+        Play.Run("press UILevelComplete Refresh", "wait 4");
+        Assert.Contains("music LevelComplete", Play.Complete());
     }
 }

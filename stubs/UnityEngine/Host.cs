@@ -50,6 +50,7 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             Errors = 0;
+            QuitRequested = false;
             SceneName = name;
             scenes[name]();
         }
