@@ -32,6 +32,7 @@ public class ResultItem
 	private string KeyLevel() { return string.Format("{0}_Level", KeyIndex()); }
 	private string KeyPlayTime() { return string.Format("{0}_PlayTime", KeyIndex()); }
 	private string KeyDate() { return string.Format("{0}_Date", KeyIndex()); }
+	private string KeySaved() { return string.Format("{0}_Saved", KeyIndex()); }
 	
 	// Methods
 	public void Save()
@@ -43,6 +44,7 @@ public class ResultItem
 		PlayerPrefs.SetInt(KeyLevel(), level);
         PlayerPrefs.SetFloat(KeyPlayTime(), playTime);
 		PlayerPrefs.SetString(KeyDate(), date);
+		PlayerPrefs.SetInt(KeySaved(), saved ? 1 : 0);
 	}
 	
 	public void Load()
@@ -54,6 +56,7 @@ public class ResultItem
 		level = PlayerPrefs.GetInt(KeyLevel());
         playTime = PlayerPrefs.GetFloat(KeyPlayTime());
 		date = PlayerPrefs.GetString(KeyDate());
+		saved = PlayerPrefs.GetInt(KeySaved()) == 1;
 	}
 	
 	public static string	GetCurrentTime()

@@ -302,6 +302,12 @@ public class GameTests
         Assert.Contains("text Level: 002", screen);
         Assert.Contains("text Best: " + total.ToString("D8"), screen);
         Assert.Equal(ScoreManager.Instance.PlayerPoint + ScoreManager.Instance.BonusPoint, total);
+
+        // A result already ranked is not ranked again after a restart of the program.
+        Play.Reload();
+        Data.Instance.GameMode = Data.Mode.CLASSIC;
+        Play.Run("press Scene LoadLevel", "wait 1");
+        Assert.Single(Data.Instance.GetItemsOfRank(Data.Mode.CLASSIC));
     }
 
     [Fact]

@@ -14,10 +14,16 @@ static class Play
     public static void Title()
     {
         PlayerPrefs.DeleteAll();
-        typeof(Data).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Reload();
         GoogleMobileAds.Api.AdRequest.NoFill = false;
         UnityEngine.Random.InitState(7);
         Program.Start();
+    }
+
+    /// <summary>Data read again from PlayerPrefs, as after a restart of the program.</summary>
+    public static void Reload()
+    {
+        typeof(Data).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>A game of that mode, started from the title as T2 does, in play with a full board.</summary>
