@@ -22,6 +22,8 @@ public class UIBackgroundSubTime : UIBackgroundSub
 		// Needs at least SET_MAX*SET_MAX sprites, since the index reaches at most 2*3+0=6.
 		set_index = Random.Range(0, SET_MAX);
 		set_offset = 0;
+		// The sprite of the last level goes, so only the new level's sprite stays shown.
+		uiBackground.sprites[prevIndex].Fade(PackedSpriteFade.State.FromCurrentToOut);
 		prevIndex = GetSpriteIndex();
 		uiBackground.sprites[prevIndex].Show();
 		

@@ -138,6 +138,7 @@ public class GameTests
         Assert.Contains("sprite GOOD_TASTE", screen);
         Assert.Contains("gauge TimeGauge: 1.00", screen);
 
+        UnityEngine.Random.InitState(1);
         Block corner = Node(0, 0).block;
         screen = Play.Run("wait 21");
         Assert.Contains("text Level: 002", screen);
@@ -147,11 +148,13 @@ public class GameTests
         // Under a third of the time left, the level's set shows its night sprite.
         PackedSpriteFade[] backgrounds = Play.Find<UIBackground>().sprites;
         screen = Play.Run("wait 22");
-        int night = System.Array.FindLastIndex(backgrounds, b => b.GetState() == PackedSpriteFade.State.FromOutToIn);
+        int night = System.Array.FindIndex(backgrounds, b => b.GetState() == PackedSpriteFade.State.FromOutToIn);
+        Assert.Single(backgrounds, b => b.GetState() == PackedSpriteFade.State.FromOutToIn);
         Assert.Equal(2, night % 3);
         Assert.Contains("background Background" + night, screen);
 
         screen = Play.Run("wait 25");
+        Assert.Single(backgrounds, b => b.GetState() == PackedSpriteFade.State.FromOutToIn);
         Assert.Contains("sprite CompleteTitle: TimeOver", screen);
         Assert.Contains("button Back", screen);
         Assert.Contains("button Ranking", screen);
