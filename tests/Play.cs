@@ -57,10 +57,11 @@ static class Play
         return Run(Tap(2, 0), Tap(3, 0), "wait 7");
     }
 
-    /// <summary>Runs the commands and returns what `show` prints then.</summary>
+    /// <summary>Runs the commands, with no script error, and returns what `show` prints then.</summary>
     public static string Run(params string[] lines)
     {
         foreach (string line in lines) Program.Run(line);
+        Assert.Equal(0, Host.Errors);
         return Program.Screen();
     }
 
