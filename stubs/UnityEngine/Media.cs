@@ -62,10 +62,9 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool enableEmission;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Material : Object { }
