@@ -126,7 +126,7 @@ public static class Scenes
         GameObject timeEffect = ScoreEffect(prefabs, "TimeEffect");
 
         Block[] fruits = FRUITS.Select(kind => Fruit<Block>(prefabs, kind.ToString(), "Block", kind, explosion, cut, juice)).ToArray();
-        Gem gem = Fruit<Gem>(prefabs, "Gem", "Gem", Block.KIND.None, explosion, particle, juice);
+        Gem gem = Fruit<Gem>(prefabs, "Gem", "Gem", Block.KIND.None, explosion, cut, particle);
         gem.rootOfChildBlock = Child(gem.gameObject, "ChildBlock");
         Add<SkinnedMeshRenderer>(gem.gameObject, "Mesh");
         gem.gemItems = new GemItem[] { Jewel(0, 3, Color.white, GemEffectType.BOMB), Jewel(1, 5, Color.yellow, GemEffectType.CLEAR_ALL) };
