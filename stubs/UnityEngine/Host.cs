@@ -22,7 +22,7 @@ namespace UnityEngine
         static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string pendingScene;
         static AsyncOperation pendingOperation;
-        static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static Dictionary<(Type, string, Type, bool), MethodInfo> methods = new Dictionary<(Type, string, Type, bool), MethodInfo>();
         const BindingFlags ALL = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         public static string SceneName { get; private set; }
@@ -137,7 +137,7 @@ namespace UnityEngine
         /// </summary>
         internal static MethodInfo FindMethod(Type type, string name, object value, bool hasValue)
         {
-            string key = type.FullName + ":" + name + ":" + (hasValue ? (value == null ? "null" : value.GetType().FullName) : "");
+            (Type, string, Type, bool) key = (type, name, value == null ? null : value.GetType(), hasValue);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
