@@ -657,6 +657,7 @@ public class GameManager : MonoBehaviour
     public void ShowRewarded()
     {
         uiGame.Hide();
+        uiHideOfHUD.Hide(false);
 
         if (rewardBasedVideo.IsLoaded())
         {

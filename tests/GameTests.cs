@@ -178,6 +178,9 @@ public class GameTests
         Assert.Contains("button Back", screen);
     }
 
+    /// <summary>The HUD's level, score, best, gauge, Hint and Pause button, shown.</summary>
+    const string HUD_SHOWN = @"text Level: \d+\ntext Score: \d+\ntext Best: \d+\ngauge ScoreGauge: .*\nbutton Hint.*\nbutton Pause\n";
+
     static string GameOver()
     {
         Play.Run("key Escape");
@@ -230,6 +233,7 @@ public class GameTests
         string screen = Play.Run("press GameManager ShowRewarded");
         Assert.Contains("text UIToastMessage: Network Disconnected", screen);
         Assert.Equal(0, ScoreManager.Instance.PlayerPoint);
+        Assert.Matches(HUD_SHOWN, screen);
 
         GoogleMobileAds.Api.AdRequest.NoFill = false;
         Play.Run("wait 16");
@@ -238,6 +242,7 @@ public class GameTests
         Assert.Contains("Ad: rewarded video shown", Play.Printed(() => Play.Run("press GameManager ShowRewarded")));
         screen = Play.Run("wait 4");
         Assert.DoesNotContain("panel: UILevelComplete", screen);
+        Assert.Matches(HUD_SHOWN, screen);
         Assert.Equal(700, ScoreManager.Instance.PlayerPoint);
         Assert.Equal(GameManager.State.PLAY, Play.Find<GameManager>().state);
     }
