@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -145,10 +146,15 @@ public static class Program
     static string Cell(Block block)
     {
         if (block == null) return ".";
-        string code = "";
-        foreach (char c in block.kind.ToString()) if (char.IsUpper(c)) code += c;
+        string code = Initials(block.kind);
         Gem gem = block as Gem;
         return gem == null ? code : code + (gem.levelOfGem > 0 ? "#" : "*");
+    }
+
+    /// <summary>A kind as the board prints it, by its capitals: StupidApple is SA.</summary>
+    public static string Initials(Block.KIND kind)
+    {
+        return new string(kind.ToString().Where(char.IsUpper).ToArray());
     }
 
     /// <summary>A title screen is described only while it is the stack's top.</summary>

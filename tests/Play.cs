@@ -89,7 +89,7 @@ static class Play
             for (int column = 0; column < cells.Length; column++)
             {
                 Table.Node node = table.nodes[Table.TABLE_ROW - 1 - i, column];
-                Block prefab = prefabs.First(b => new string(b.kind.ToString().Where(char.IsUpper).ToArray()) == cells[column]);
+                Block prefab = prefabs.First(b => Program.Initials(b.kind) == cells[column]);
                 if (node.block is Gem)
                 {
                     node.block.kind = prefab.kind;

@@ -133,7 +133,7 @@ public class RuleTests
                 GameObject go = new GameObject(cells[column]);
                 go.AddComponent<Collider>();
                 Block block = go.AddComponent<Block>();
-                block.kind = Scenes.FRUITS.First(kind => new string(kind.ToString().Where(char.IsUpper).ToArray()) == cells[column]);
+                block.kind = Scenes.FRUITS.First(kind => Program.Initials(kind) == cells[column]);
                 Table.Node node = table.nodes[Table.TABLE_ROW - 1 - i, column];
                 block.Node = node;
                 node.block = block;
