@@ -45,7 +45,7 @@ public class PackedSpriteFade : MonoBehaviour
 		this.state = state;
 		switch (state)
 		{
-			case State.OUT: Alpha(0.0f); break;
+			case State.OUT:
 			case State.FromOutToIn: Alpha(0.0f); break;
 			case State.FromInToOut: Alpha(1.0f); break;
 		}
