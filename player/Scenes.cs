@@ -27,7 +27,6 @@ public static class Scenes
         root.active = false;
         Add<Scene>(root, "Scene");
         UIStack stack = Add<UIStack>(root, "UIStack");
-        stack.offsetOfPop = new Vector3(0, -1200, 0);
         UITitle title = Add<UITitle>(root, "UITitle");
         title.uiStack = stack;
 

@@ -218,4 +218,18 @@ public class BlocksDeck
 			Add( blocksByLevel.blocks );
 		}
 	}
+
+	/// <summary>
+	/// Adds the blocks of every level up to and including the given one.
+	/// </summary>
+	public void MakeBlocksUntil( int level )
+	{
+		foreach( BlocksByLevel blocksByLevel in newBlocksByLevel )
+		{
+			if( blocksByLevel.level <= level )
+			{
+				Add( blocksByLevel.blocks );
+			}
+		}
+	}
 }

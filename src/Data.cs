@@ -87,11 +87,11 @@ public class Data {
             case Mode.TIME:
                 return TAG_Time;
             case Mode.TIMEOUT1:
-                return "Time Out" + Color.yellow.ToString() + " 1";
+                return "Time Out[#" + ColorUtility.ToHtmlStringRGBA(Color.yellow) + "] 1";
             case Mode.TIMEOUT2:
-                return "Time Out" + Color.yellow.ToString() + " 2";
+                return "Time Out[#" + ColorUtility.ToHtmlStringRGBA(Color.yellow) + "] 2";
             case Mode.TIMEOUT3:
-                return "Time Out" + Color.yellow.ToString() + " 3";
+                return "Time Out[#" + ColorUtility.ToHtmlStringRGBA(Color.yellow) + "] 3";
             default:
                 return TAG_Classic;
         }

@@ -224,6 +224,9 @@ public class GameManager : MonoBehaviour
             // When continuing, the saved level is loaded here and then incremented by NextLevel.
             // For example, a saved level 3 resumes at level 4.
             level = lastResult.level;
+            // The deck gets back the blocks of every level up to the one NextLevel enters.
+            blocksDeck.MakeBlocksUntil(level + 1);
+            table.SetBlocks(blocksDeck.Active);
             ScoreManager.Instance.PlayerPoint = lastResult.score;
             ScoreManager.Instance.BonusPoint = lastResult.bonusScore;
             UnityEngine.Debug.Log("GameManager Continue Level :" + level);
@@ -301,12 +304,12 @@ public class GameManager : MonoBehaviour
 
         if (remainlevel)
         {
-            // When the continued level is already at or past the first level that adds new blocks,
-            // the deck is rebuilt with every block. This assumes newBlocksByLevel is non-empty and
-            // its first entry has the lowest level.
-            if (level >= blocksDeck.newBlocksByLevel[0].level)
+            // When the continued level, level + 1 here, is at or past the first level that adds new
+            // blocks, the deck gets back the blocks of every level up to it. This assumes
+            // newBlocksByLevel is non-empty and its first entry has the lowest level.
+            if (level + 1 >= blocksDeck.newBlocksByLevel[0].level)
             {
-                blocksDeck.MakeAllBlocks();
+                blocksDeck.MakeBlocksUntil(level + 1);
             }
         }
 

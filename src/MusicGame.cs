@@ -75,7 +75,7 @@ public class MusicGame : MonoBehaviour
 	
 	void EventNextLevel(int level, bool flagLevelUp)
 	{		
-		// Fades out the level-complete or time-over music only while it is still playing.
+		// Fades out the level-complete, time-over or game-over music only while it is still playing.
 		if (sndLevelComplete.GetComponent<AudioSource>().isPlaying) {
 			sndLevelComplete.Out();
 		}
@@ -83,13 +83,16 @@ public class MusicGame : MonoBehaviour
 		if (sndTimeOver.GetComponent<AudioSource>().isPlaying) {
 			sndTimeOver.Out();
 		}
+		
+		if (sndGameOver.GetComponent<AudioSource>().isPlaying) {
+			sndGameOver.Out();
+		}
 				
 		isPlaying = false;
 	}
 	
 	void EventReachGoalPoint()
 	{
-		// Time-over and game-over both fade into the same sndGameOver track.
 		selectedSndMains[indexInSndMains].Out();		
 		sndLevelComplete.In();
 	}
@@ -97,7 +100,7 @@ public class MusicGame : MonoBehaviour
 	void EventTimeOver()
 	{
 		selectedSndMains[indexInSndMains].Out();
-		sndGameOver.In();
+		sndTimeOver.In();
 		isPlaying = false;
 	}
 	

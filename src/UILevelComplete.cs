@@ -42,9 +42,9 @@ public class UILevelComplete : MonoBehaviour {
 		
 		p = btnRanking.transform.position;
 		p.x = 114.7f;
-		// Ranking shares the retry slot at x 114.7 and is raised 10 units; the two are never
-		// active together.
-		p.y += 10.0f;
+		// Ranking shares the retry slot at x 114.7 and is raised 10 units above it; the two are
+		// never active together.
+		p.y = btnRefresh.transform.position.y + 10.0f;
 		btnRanking.transform.position = p;
 
 		labelScore.Text = string.Format("{0:D8}", ScoreManager.Instance.PlayerPoint);

@@ -50,7 +50,7 @@ public class UIStack : MonoBehaviour
  
     public bool IgnoreZ = true;
     public Vector3 offsetOfPush = new Vector3(0, 1200, 0);
-    public Vector3 offsetOfPop = new Vector3(0, 1200, 0);
+    public Vector3 offsetOfPop = new Vector3(0, -1200, 0);
 
     public int Count
     {

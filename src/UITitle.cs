@@ -66,8 +66,8 @@ public class UITitle : MonoBehaviour
 	
 	void Update() 
 	{
-        // GetKey is true on every frame the key is held, not only on the frame it is pressed.
-        if (Input.GetKey(KeyCode.Escape) && UIManager.instance.blockInput == false)
+        // GetKeyDown is true only on the frame the key is pressed, so holding it acts once.
+        if (Input.GetKeyDown(KeyCode.Escape) && UIManager.instance.blockInput == false)
 		{
             // Above the root, Escape goes back one screen; at the root it opens the quit dialog
             // instead, once.
@@ -358,8 +358,8 @@ public class UITitle : MonoBehaviour
 
     void OnLoginGameSocial()
     {
-        // OK and Cancel are hidden while the login is pending; the callback only updates the note
-        // text.
+        // OK and Cancel are hidden while the login is pending; the callback updates the note text
+        // and shows them again.
         dlgGree.btnOk.Hide(true);
         dlgGree.btnCancel.Hide(true);
 
@@ -375,6 +375,8 @@ public class UITitle : MonoBehaviour
             {
                 dlgGree.note.Text = "Login failed. Please try again later.";
             }
+            dlgGree.btnOk.Hide(false);
+            dlgGree.btnCancel.Hide(false);
         });
     }
 

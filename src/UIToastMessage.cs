@@ -66,4 +66,10 @@ public class UIToastMessage : MonoBehaviour
 		running = false;
 		sprText.Hide(true);
 	}
+
+	void OnDisable()
+	{
+		// Disabling the object stops the coroutine, so the next Show must start a new one.
+		running = false;
+	}
 }

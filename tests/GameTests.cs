@@ -126,6 +126,8 @@ public class GameTests
         Assert.Contains("background Background1", screen);
         Assert.Contains("music Classic2", screen);
         Play.Complete();
+        // The ranking button keeps its place, 10 above the retry slot, however often the panel shows.
+        Assert.Equal(10, Play.Find<UILevelComplete>().btnRanking.transform.position.y);
         Assert.Contains("Ad: interstitial shown", Play.Printed(() => Play.Run("press UILevelComplete Next", "wait 2")));
     }
 
@@ -156,6 +158,7 @@ public class GameTests
         screen = Play.Run("wait 25");
         Assert.Single(backgrounds, b => b.GetState() == PackedSpriteFade.State.FromOutToIn);
         Assert.Contains("sprite CompleteTitle: TimeOver", screen);
+        Assert.Contains("music TimeOver", screen);
         Assert.Contains("button Back", screen);
         Assert.Contains("button Ranking", screen);
         Assert.DoesNotContain("button Next", screen);
@@ -210,7 +213,9 @@ public class GameTests
         GameOver();
         Assert.Contains("Ad: interstitial shown", Play.Printed(() => Play.Run("press UILevelComplete Refresh")));
         Assert.Equal(700, ScoreManager.Instance.PlayerPoint);
-        Assert.Contains("text Level: 001", Play.Run("wait 4"));
+        screen = Play.Run("wait 4");
+        Assert.Contains("text Level: 001", screen);
+        Assert.DoesNotContain("music GameOver", screen);
     }
 
     [Fact]
@@ -237,12 +242,18 @@ public class GameTests
 
         GoogleMobileAds.Api.AdRequest.NoFill = false;
         Play.Run("wait 16");
+        // On level 2, which adds the grape, the continued level keeps it and gets no later kind.
+        Play.Complete();
+        Play.Run("press UILevelComplete Next", "wait 5");
         ScoreManager.Instance.PlayerPoint = 700;
         GameOver();
         Assert.Contains("Ad: rewarded video shown", Play.Printed(() => Play.Run("press GameManager ShowRewarded")));
         screen = Play.Run("wait 4");
         Assert.DoesNotContain("panel: UILevelComplete", screen);
         Assert.Matches(HUD_SHOWN, screen);
+        Assert.Contains("text Level: 002", screen);
+        Assert.Contains(Play.Find<GameManager>().blocksDeck.Active, block => block.kind == Block.KIND.Grape);
+        Assert.DoesNotContain(Play.Find<GameManager>().blocksDeck.Active, block => block.kind == Block.KIND.TornadoPineapple);
         Assert.Equal(700, ScoreManager.Instance.PlayerPoint);
         Assert.Equal(GameManager.State.PLAY, Play.Find<GameManager>().state);
     }
@@ -308,6 +319,7 @@ public class GameTests
 
         string screen = Play.Run("press UITitle OnPlayInMenu", "press UITitle OnContinueInPlay", "wait 8");
         Assert.Contains("text Level: 002", screen);
+        Assert.Contains(Play.Find<GameManager>().blocksDeck.Active, block => block.kind == Block.KIND.Grape);
         Assert.Contains("text Best: " + total.ToString("D8"), screen);
         Assert.Equal(ScoreManager.Instance.PlayerPoint + ScoreManager.Instance.BonusPoint, total);
 

@@ -21,8 +21,10 @@ public class TitleTests
         Assert.DoesNotContain("music Intro1", screen);
         Assert.Equal(0, Play.Find<UIStack>().Top().transform.position.y);
 
-        screen = Play.Run("key Escape", "wait 1.5");
+        // Escape held for three frames goes back one screen only.
+        screen = Play.Run("key Escape", "key Escape", "key Escape", "wait 1.5");
         Assert.Contains("screen: Menu", screen);
+        Assert.DoesNotContain("panel: QuitDialog", screen);
         Assert.Contains("background MenuBackground", screen);
         Assert.DoesNotContain("background HowBackground", screen);
         Assert.Contains("music Intro1", screen);
@@ -73,8 +75,7 @@ public class TitleTests
         Assert.Contains("text Date6: day200", screen);
         Assert.DoesNotContain("day100", screen);
 
-        Assert.Contains("text RankingMode: Time Out", Play.Run("press Ranking PrevMode", "press Ranking PrevMode"));
-        Assert.Equal(" 3", Play.Find<UIRanking>().labelMode.Text.Substring(Play.Find<UIRanking>().labelMode.Text.Length - 2));
+        Assert.Contains("text RankingMode: Time Out[#FFEB04FF] 3\n", Play.Run("press Ranking PrevMode", "press Ranking PrevMode"));
     }
 
     [Fact]

@@ -86,7 +86,8 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in all)
                 if (Runs(mb) && mb.started) Call(mb, "LateUpdate");
             Input.touchList = new Touch[0];
-            Input.keys.Clear();
+            Input.keysBefore = Input.keys;
+            Input.keys = new HashSet<KeyCode>();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -226,6 +227,7 @@ namespace UnityEngine
     {
         internal static Touch[] touchList = new Touch[0];
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> keysBefore = new HashSet<KeyCode>();
 
         public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return touchList.Length; } }
@@ -233,6 +235,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysBefore.Contains(key); }
     }
 
     public static class Screen

@@ -1,5 +1,5 @@
-// Stand-in for Unity's math types: Vector2, Vector3, Quaternion, Color, Mathf, Random, Bounds,
-// Ray and RaycastHit, with the members the game's scripts use.
+// Stand-in for Unity's math types: Vector2, Vector3, Quaternion, Color, ColorUtility, Mathf, Random,
+// Bounds, Ray and RaycastHit, with the members the game's scripts use.
 using System;
 using System.Globalization;
 
@@ -76,6 +76,16 @@ namespace UnityEngine
         }
 
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+    }
+
+    public static class ColorUtility
+    {
+        /// <summary>The colour as eight hex digits, RRGGBBAA.</summary>
+        public static string ToHtmlStringRGBA(Color color)
+        {
+            float[] channels = { color.r, color.g, color.b, color.a };
+            return string.Concat(Array.ConvertAll(channels, c => ((int)Math.Round(Mathf.Clamp01(c) * 255)).ToString("X2")));
+        }
     }
 
     public static class Mathf
