@@ -304,13 +304,8 @@ public class GameManager : MonoBehaviour
 
         if (remainlevel)
         {
-            // When the continued level, level + 1 here, is at or past the first level that adds new
-            // blocks, the deck gets back the blocks of every level up to it. This assumes
-            // newBlocksByLevel is non-empty and its first entry has the lowest level.
-            if (level + 1 >= blocksDeck.newBlocksByLevel[0].level)
-            {
-                blocksDeck.MakeBlocksUntil(level + 1);
-            }
+            // The deck gets back the blocks of every level up to the continued one, level + 1 here.
+            blocksDeck.MakeBlocksUntil(level + 1);
         }
 
         table.SetBlocks(blocksDeck.Active);
