@@ -33,14 +33,11 @@ public class Data {
         NewGame=2
     }
 
-    /// <summary>
-    /// These names have the same text as the TAG_ constants above.
-    /// </summary>
-    RankManager classicRankMgr = new RankManager("Classic");
-    RankManager timeRankMgr = new RankManager("Time");
-    RankManager timeout1RankMgr = new RankManager("TimeOut1");
-    RankManager timeout2RankMgr = new RankManager("TimeOut2");
-    RankManager timeout3RankMgr = new RankManager("TimeOut3");
+    RankManager classicRankMgr = new RankManager(TAG_Classic);
+    RankManager timeRankMgr = new RankManager(TAG_Time);
+    RankManager timeout1RankMgr = new RankManager(TAG_TimeOut1);
+    RankManager timeout2RankMgr = new RankManager(TAG_TimeOut2);
+    RankManager timeout3RankMgr = new RankManager(TAG_TimeOut3);
 
     
 
@@ -98,13 +95,13 @@ public class Data {
     }
 
     /// <summary>
-    /// Wraps past the last mode back to the first (TIMEOUT3 = 5 gives CLASSIC). The bound 5 is the
-    /// highest enum value, so a new mode needs this updated.
+    /// Wraps past the last mode back to the first (TIMEOUT3 = 5 gives CLASSIC). The bound is
+    /// TIMEOUT3, so a mode added after it needs this updated.
     /// </summary>
     public Mode NextMode(Mode mode) {
         int i = (int)mode;
         i += 1;
-        if (i > 5) {
+        if (i > (int)Mode.TIMEOUT3) {
             return Mode.CLASSIC; 
         }
         else {
@@ -119,7 +116,7 @@ public class Data {
     public Mode PrevMode(Mode mode) {
         int i = (int)mode;
         i -= 1;
-        if (i < 1) {
+        if (i < (int)Mode.CLASSIC) {
             return Mode.TIMEOUT3;
         }
         else {

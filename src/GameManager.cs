@@ -348,7 +348,7 @@ public class GameManager : MonoBehaviour
     IEnumerator DoNextLevelAfterComplete()
     {
         uiGame.Show(UIGame.Type.NEW_FRUIT);
-        yield return new WaitForSeconds(1.2f);
+        yield return new WaitForSeconds(UINewFruit.DELAY_TIME);
         uiGame.Hide();
 
         blocksDeck.Add(GetNewBlock().blocks);
@@ -406,7 +406,7 @@ public class GameManager : MonoBehaviour
         if (IsAddFruit())
         {
             uiGame.Show(UIGame.Type.NEW_FRUIT);
-            yield return new WaitForSeconds(1.2f);
+            yield return new WaitForSeconds(UINewFruit.DELAY_TIME);
             uiGame.Hide();
 
             blocksDeck.Add(GetNewBlock().blocks);
@@ -701,7 +701,7 @@ public class GameManager : MonoBehaviour
             // The multiplier grows with the chain index but stops at 7. So the 9th line in a turn
             // is still multiplied by 7, and index 0 never happens because index is incremented
             // first.
-            int multi = Mathf.Clamp(index, 1, 7);
+            int multi = Mathf.Clamp(index, 1, ScoreManager.TIMES_MAX_OF_REMOVE_LINE);
 
             Block mid = r.GetBlockAtCenter();
 

@@ -14,12 +14,12 @@ public class GameManagerSubClassic : GameManagerSub
 	public override void Clear()
 	{
 		base.Clear();
-		timeOfHint = 45f;
+		timeOfHint = TIME_OF_HINT;
 	}
 
 	public override void ClearTimeOfHint()
 	{
-		timeOfHint = 45f;
+		timeOfHint = TIME_OF_HINT;
 	}
 
 	public override void Update()

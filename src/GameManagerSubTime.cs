@@ -22,23 +22,23 @@ public class GameManagerSubTime : GameManagerSub
 	public override void Clear()
 	{
 		base.Clear();
-		playTimeRemain = 60f;
-		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, 60f);
-		levelTimeRemain = 20f;
-		gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, 20f);
-		timeOfHint = 45f;
+		playTimeRemain = PLAY_TIME_MAX;
+		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, PLAY_TIME_MAX);
+		levelTimeRemain = LEVEL_TIME_MAX;
+		gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, LEVEL_TIME_MAX);
+		timeOfHint = TIME_OF_HINT;
 	}
 
 	public override void ClearTimeOfHint()
 	{
-		timeOfHint = 45f;
+		timeOfHint = TIME_OF_HINT;
 	}
 
 	public override void Update()
 	{
 		base.Update();
 		playTimeRemain -= Time.deltaTime;
-		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, 60f);
+		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, PLAY_TIME_MAX);
 		if (playTimeRemain <= 0f)
 		{
 			gameMgr.Complete_TimeOver();
@@ -48,7 +48,7 @@ public class GameManagerSubTime : GameManagerSub
 			// The level clock runs only while game time remains, so running out of game time wins
 			// over the level clock in the same frame.
 			levelTimeRemain -= Time.deltaTime;
-			gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, 20f);
+			gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, LEVEL_TIME_MAX);
 			if (levelTimeRemain <= 0f)
 			{
 				gameMgr.Complete_LevelTimeOver();
@@ -98,16 +98,16 @@ public class GameManagerSubTime : GameManagerSub
 		playTimeRemain += sec;
 		Debug.Log("AddTime playTimeRemain:" + playTimeRemain);
 		// Capped at PLAY_TIME_MAX: 50 s left plus 15 s gives 60, not 65.
-		if (playTimeRemain > 60f)
+		if (playTimeRemain > PLAY_TIME_MAX)
 		{
-			playTimeRemain = 60f;
+			playTimeRemain = PLAY_TIME_MAX;
 		}
-		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, 60f);
+		gameMgr.TriggerPlayTimeEventHandler(playTimeRemain, PLAY_TIME_MAX);
 	}
 
 	public override void ResetLevelTime()
 	{
-		levelTimeRemain = 20f;
-		gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, 20f);
+		levelTimeRemain = LEVEL_TIME_MAX;
+		gameMgr.TriggerLevelTimeEventHandler(levelTimeRemain, LEVEL_TIME_MAX);
 	}
 }

@@ -113,7 +113,7 @@ public class RankManager
 	// Methods
 	private string	GetTagOfResultCount()
 	{
-		return tag + " ResultCount";
+		return tag + " " + TAG_RESULT_COUNT;
 	}
 
 	public void		Load()

@@ -219,7 +219,7 @@ public class ScoreManager : MonoBehaviour
 	public float GetScaleFrom(int countOfBlockInLine, int countOfRemoveLineOnTurn)
 	{
 		// Example: a 5-block line on the second line of a turn gives (5-3)+2 = 4, so scale 1.5.
-		int timesOfRemoveBlocks = (countOfBlockInLine - 3 ) + countOfRemoveLineOnTurn;
+		int timesOfRemoveBlocks = (countOfBlockInLine - MIN_COUNT_BLOCKS ) + countOfRemoveLineOnTurn;
 
 		if(timesOfRemoveBlocks >= 5)
 			return 2.0f;
@@ -261,12 +261,12 @@ public class ScoreManager : MonoBehaviour
 		int lineScore = LINE_POINT_BASIC * level;
 		
 		// 사라진 블록 수와 연속해서 지워진 체인수 
-		if(blockCount < 3)
-			blockCount = 3;
+		if(blockCount < MIN_COUNT_BLOCKS)
+			blockCount = MIN_COUNT_BLOCKS;
 
 		// Example: level 2 with 5 blocks gives 100*2*3 = 600; the chain count does not change the
 		// score.
-		int lineScoreWithBlock = lineScore * ( (blockCount - 3) + 1 );
+		int lineScoreWithBlock = lineScore * ( (blockCount - MIN_COUNT_BLOCKS) + 1 );
 		
 		//  계산 공식 : LINE_POINT_BASIC * 레벨 * (사라진 블록 수(최소 3 이상) - 3 + 1)
 		Debug.Log("level : " + level + " blockCount : " + blockCount + " CRLC : " + continueRemoveLineCount + " lineScore : " + lineScore + " lineScoreWithBlock : " + lineScoreWithBlock);

@@ -83,7 +83,7 @@ public class Table : MonoBehaviour {
 
     private Block[] blocks;
     private Gem[] gems;
-    private Block[] neighborBlocks = new Block[4];
+    private Block[] neighborBlocks = new Block[NEIGHBOR_MAX];
 
     [HideInInspector]
     public int sumOfRemoveLines;

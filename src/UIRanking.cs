@@ -17,7 +17,7 @@ public class UIRanking : MonoBehaviour {
 	/// <summary>
 	/// Loops assume at least LINE_MAX entries; fewer throws IndexOutOfRange.
 	/// </summary>
-	public Line[] lines = new Line[6];
+	public Line[] lines = new Line[LINE_MAX];
 
 	private void Start() {
 		gameMode = Data.Mode.CLASSIC;
