@@ -432,14 +432,14 @@ public class GameManager : MonoBehaviour
         // A state change is a resume unless the previous state was REWARDED; that is, unless play
         // is returning after the rewarded video closed. The flag must be read before this.state is
         // overwritten.
-        bool IsResume = this.state==State.REWARDED?false:true;//동영상 시청후 게임 다시 시작인지 확인
+        bool isResume = this.state != State.REWARDED;//동영상 시청후 게임 다시 시작인지 확인
         this.state = state;
 
         if (this.state == State.PLAY)
         {
             table.sumOfRemoveLines = 0;
         }
-        gameMgrSub.SetState(this.state, IsResume);
+        gameMgrSub.SetState(this.state, isResume);
 
         if (stateEventHandler != null)
         {
@@ -719,20 +719,16 @@ public class GameManager : MonoBehaviour
     public bool ShowInterstitial()
     {
 
-        bool flag;
-
         if (this.interstitial.IsLoaded())
         {
             this.interstitial.Show();
-            flag = true;
+            return true;
         }
         else
         {
             print("interstitial loaded fail");
-            flag = false;
+            return false;
         }
-
-        return flag;
 
     }
 

@@ -207,7 +207,7 @@ public class ScoreManager : MonoBehaviour
 		if(GoalPointInLevel < 1)
 			return false;	
 		
-		return (PointInLevel >= GoalPointInLevel) ? true : false;
+		return PointInLevel >= GoalPointInLevel;
 	}
 	
 	/// <summary>

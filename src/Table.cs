@@ -206,7 +206,7 @@ public class Table : MonoBehaviour {
         Vector3 startPosition = node.Position;
         // New blocks start above the board and fall into place. For row 3 the block starts at y =
         // 220 + 20 * 3 = 280 and moves to y = 60.
-        startPosition.y = (float)TABLE_CREATE_START_POSITION_Y + GRID_ROW * node.row;
+        startPosition.y = TABLE_CREATE_START_POSITION_Y + GRID_ROW * node.row;
         blockObj.transform.position = startPosition;
 
         block.SetState(Block.STATE.MOVE, node.Position);
@@ -443,7 +443,7 @@ public class Table : MonoBehaviour {
         // Rows and columns are scanned separately, so a block at a crossing ends up in two lines.
         // removeLines is only emptied by RemoveBlocks, so lines from an earlier call stay in the
         // list until then.
-        return removeLines.Count > 0 ? true : false;
+        return removeLines.Count > 0;
     }
 
     bool RemovableBlock(Block block) {
@@ -725,7 +725,7 @@ public class Table : MonoBehaviour {
                     Vector3 pos = node.Position;
                     // Cleared blocks slide below the board and keep their row spacing. Row 0 ends
                     // at y = -240 and row 7 at y = -100.
-                    pos.y = (float)POSITION_Y_OF_CLEAR_BLOCK + GRID_ROW * node.row;
+                    pos.y = POSITION_Y_OF_CLEAR_BLOCK + GRID_ROW * node.row;
                     // Speed
                     block.speed = SPEED_OF_CLEAR_BLOCKS;
                     block.SetState(Block.STATE.MOVE, pos);

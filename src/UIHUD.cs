@@ -179,7 +179,7 @@ public class UIHUD : MonoBehaviour {
 	
 	void EventScoreBar( int pointInLevel, int goalPointInLevel, int playerPoint, int bestPoint ) {
 		// A zero goal gives infinity or NaN here.
-		float value = (float)pointInLevel / (float)goalPointInLevel;
+		float value = (float)pointInLevel / goalPointInLevel;
 		// Skips updates smaller than 1% to save redraws, but always writes zero so a new level
 		// resets the bar.
 		if( Mathf.Abs(scoreGage.Value - value) > 0.01f || value == 0.0f) {

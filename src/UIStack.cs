@@ -22,13 +22,13 @@ public class UIStack : MonoBehaviour
             // works before this one has woken.
             if (s_instance == null)
             {
-                UIStack instance = (FindObjectOfType(typeof(UIStack)) as UIStack);
+                UIStack instance = FindObjectOfType(typeof(UIStack)) as UIStack;
                 if (instance != null)
                 {
                     instance.Awake();
                 }
                 s_instance = instance;
-                if ((s_instance == null) && Application.isEditor)
+                if (s_instance == null && Application.isEditor)
                 {
                     Debug.LogError("Could not locate a UIStack object. You have to have exactly one UIStack in the scene.");
                 }
@@ -128,9 +128,9 @@ public class UIStack : MonoBehaviour
         
         // Each target is taken from the current position, so a move that starts while another is
         // still running adds to where the panel is at that moment.
-        foreach(System.Object obj in stacks)
+        foreach(GameObject obj in stacks)
         {
-            UIMover mover = ((GameObject)obj).GetComponent<UIMover>();
+            UIMover mover = obj.GetComponent<UIMover>();
             
             if(mover != null)
             {

@@ -58,7 +58,7 @@ public class UITitle : MonoBehaviour
 		btnGlobalScore.Hide(true);
 		btnGlobalScore.Hide(false);
         
-        uiQuit = uiQuitObj.GetComponent<UIQuit>() as UIQuit;
+        uiQuit = uiQuitObj.GetComponent<UIQuit>();
 
         // The menu is the stack's root; a count of 1 means only the menu is showing.
         UIStack.Instance.Push(uiMenu, false);
