@@ -20,7 +20,7 @@ public class EffectScoreParam : UnityEngine.Object
     public EffectScoreParam.Type    TYPE { get; set; }
     public int                      Point { get; set; }
     public int                      TimesOfPoint { get; set; }
-    public Vector3                  Posiiton { get; set; }
+    public Vector3                  Position { get; set; }
     public Color                    Color { get; set; }
     public float                    Scale { get; set; }
 

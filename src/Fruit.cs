@@ -9,7 +9,7 @@ public class Fruit : MonoBehaviour
 	PackedSprite	thisSprite;
 	public PackedSprite[]	drops;
 
-	float	viisibleTimeOfDrop = 0.5f;
+	float	visibleTimeOfDrop = 0.5f;
 
 	// Use this for initialization
 	void Start()
@@ -36,7 +36,7 @@ public class Fruit : MonoBehaviour
 			drop.Hide( false );
 		}
 
-		// The 0.5 passed here is ignored; the hide delay always comes from viisibleTimeOfDrop.
+		// The 0.5 passed here is ignored; the hide delay always comes from visibleTimeOfDrop.
 		StartCoroutine( "DoDropHide" , 0.5f );
 	}
 
@@ -50,7 +50,7 @@ public class Fruit : MonoBehaviour
 
 	IEnumerator	DoDropHide( float delayTime )
 	{
-		yield return new WaitForSeconds( viisibleTimeOfDrop );
+		yield return new WaitForSeconds( visibleTimeOfDrop );
 
 		DropHide();
 	}

@@ -6,21 +6,21 @@ using UnityEngine;
 public class FruitJuice : MonoBehaviour
 {
 	public	PackedSprite sprite;
-	Transform	thisTrsnsform;
+	Transform	thisTransform;
 
 	void	Awake()
 	{
-		thisTrsnsform = gameObject.transform;
+		thisTransform = gameObject.transform;
 	}
 
 	void	Play()
 	{
-		Vector3 pos = thisTrsnsform.position;
+		Vector3 pos = thisTransform.position;
 		pos.x += Random.Range( -10.0f , 10.0f );
 		pos.y += Random.Range( -10.0f , 10.0f );
 		// Z stays between -4 and -8 so the splash sits in front of the board plane.
 		pos.z = Random.Range( -4.0f , -8.0f );
-		thisTrsnsform.position = pos;
+		thisTransform.position = pos;
 
 		// The integer overload of Random.Range excludes the upper bound, so any index is valid; an
 		// empty animation list makes this fail.

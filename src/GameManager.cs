@@ -21,8 +21,8 @@ public class GameManager : MonoBehaviour
 
     public delegate void StateDelegate(State state);
     public event StateDelegate stateEventHandler;
-    public delegate void SuffleDelegate(int level);
-    public event SuffleDelegate suffleEventHandler;
+    public delegate void ShuffleDelegate(int level);
+    public event ShuffleDelegate shuffleEventHandler;
     public delegate void NextLevelDelegate(int level, bool flagLevelUp);
     public event NextLevelDelegate nextLevelEventHandler;
     public delegate void ReachGoalPointDelegate();
@@ -144,12 +144,12 @@ public class GameManager : MonoBehaviour
 
     private void OnEnable()
     {
-        table.triggerEventHandler += EventTabel;
+        table.triggerEventHandler += EventTable;
     }
 
     private void OnDisable()
     {
-        table.triggerEventHandler -= EventTabel;
+        table.triggerEventHandler -= EventTable;
        
         // Disabling the component saves the last result, so progress is kept when the scene is
         // left.
@@ -759,7 +759,7 @@ public class GameManager : MonoBehaviour
 
     public void Shuffle()
     {
-        TriggerSufflEventHandler(Level);
+        TriggerShuffleEventHandler(Level);
         table.sumOfRemoveLines = 0;
         table.StopAllCoroutines();
         table.RemoveAllBlocks();
@@ -827,12 +827,12 @@ public class GameManager : MonoBehaviour
         effectHint.Remove(sender);
     }
 
-     public void EventTabel(TableEventParam param)
+     public void EventTable(TableEventParam param)
      {
 
-         UnityEngine.Debug.Log("GameManager EventTabel evet:" + param.evetType);
+         UnityEngine.Debug.Log("GameManager EventTable event:" + param.eventType);
 
-         gameMgrSub.EventTabel(param);
+         gameMgrSub.EventTable(param);
      }
 
 
@@ -844,11 +844,11 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void TriggerSufflEventHandler(int level)
+    public void TriggerShuffleEventHandler(int level)
     {
-        if (suffleEventHandler != null)
+        if (shuffleEventHandler != null)
         {
-            suffleEventHandler(level);
+            shuffleEventHandler(level);
         }
     }
 

@@ -53,13 +53,13 @@ public class GameManagerSub
 		}
 	}
 
-	public virtual void	EventTabel( TableEventParam param )
+	public virtual void	EventTable( TableEventParam param )
 	{
-		switch( param.evetType )
+		switch( param.eventType )
 		{
 		// After a shuffle, lines that already match are cleared at once; only a board without
 		// matches returns to PLAY.
-		case Table.EVET_TYPE.COMPLETE_SHUFFLE:
+		case Table.EVENT_TYPE.COMPLETE_SHUFFLE:
 			if( table.CollectionRemoveLines() )
 			{
 				table.RemoveBlocks();
@@ -76,7 +76,7 @@ public class GameManagerSub
 
 			ScoreManager.Instance.PlayEffect( arg.point , arg.effectPosition + new Vector3( 0.0f , 5.0f , 0.0f ) , arg.effectColor , arg.effectScale , arg.effectDelayTime );
 			break;
-		case Table.EVET_TYPE.COMPLETE_EXCHANGE:
+		case Table.EVENT_TYPE.COMPLETE_EXCHANGE:
 			// A swap that makes no line is reversed, and the cancel event later returns control to
 			// the player.
 			if( table.CollectionRemoveLines() )
@@ -103,17 +103,17 @@ public class GameManagerSub
 			}
 			break;
 
-		case Table.EVET_TYPE.COMPLETE_EXCHANGE_CANCEL:
+		case Table.EVENT_TYPE.COMPLETE_EXCHANGE_CANCEL:
 			gameMgr.selectedBlocks.Clear();
 			gameMgr.effectHint.Clear();
 
 			gameMgr.SetState( GameManager.State.PLAY );
 			break;
-		case Table.EVET_TYPE.COMPLETE_REMOVE_GEMS:
+		case Table.EVENT_TYPE.COMPLETE_REMOVE_GEMS:
 			table.RemoveBlocks();
-			Debug.Log("GameManagerSub EventTabel evet:" + param.evetType);
+			Debug.Log("GameManagerSub EventTable event:" + param.eventType);
 			break;
-		case Table.EVET_TYPE.COMPLETE_REMOVE_BLOCKS:
+		case Table.EVENT_TYPE.COMPLETE_REMOVE_BLOCKS:
 			// After blocks go, hints are stale, so they are dropped before the remaining blocks
 			// fall.
 			gameMgr.effectHint.Clear();

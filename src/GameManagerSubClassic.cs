@@ -37,15 +37,15 @@ public class GameManagerSubClassic : GameManagerSub
 		}
 	}
 
-	public override void EventTabel(TableEventParam param)
+	public override void EventTable(TableEventParam param)
 	{
-		base.EventTabel(param);
-		Table.EVET_TYPE evetType = param.evetType;
-		if (evetType != Table.EVET_TYPE.COMPLETE_DOWN_BLOCKS)
+		base.EventTable(param);
+		Table.EVENT_TYPE eventType = param.eventType;
+		if (eventType != Table.EVENT_TYPE.COMPLETE_DOWN_BLOCKS)
 		{
-			if (evetType != Table.EVET_TYPE.COMPLETE_CLEAR_BLOCKS)
+			if (eventType != Table.EVENT_TYPE.COMPLETE_CLEAR_BLOCKS)
 			{
-				if (evetType == Table.EVET_TYPE.COMPLETE_SHAKE_BLOCKS)
+				if (eventType == Table.EVENT_TYPE.COMPLETE_SHAKE_BLOCKS)
 				{
 					if (table.CollectionRemoveLines())
 					{

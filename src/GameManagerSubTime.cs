@@ -65,13 +65,13 @@ public class GameManagerSubTime : GameManagerSub
 		}
 	}
 
-	public override void EventTabel(TableEventParam param)
+	public override void EventTable(TableEventParam param)
 	{
-		base.EventTabel(param);
-		Table.EVET_TYPE evetType = param.evetType;
+		base.EventTable(param);
+		Table.EVENT_TYPE eventType = param.eventType;
 		// Unlike the classic mode, a drop that leaves no full lines never checks the goal score
 		// here.
-		if (evetType == Table.EVET_TYPE.COMPLETE_DOWN_BLOCKS || evetType == Table.EVET_TYPE.COMPLETE_SHAKE_BLOCKS)
+		if (eventType == Table.EVENT_TYPE.COMPLETE_DOWN_BLOCKS || eventType == Table.EVENT_TYPE.COMPLETE_SHAKE_BLOCKS)
 		{
 			if (table.CollectionRemoveLines())
 			{

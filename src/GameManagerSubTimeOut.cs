@@ -40,15 +40,15 @@ public class GameManagerSubTimeOut : GameManagerSub
 		}
 	}
 
-	public override void	EventTabel( TableEventParam param )
+	public override void	EventTable( TableEventParam param )
 	{
-		base.EventTabel( param );
+		base.EventTable( param );
 
-		switch( param.evetType )
+		switch( param.eventType )
 		{
 		// Fallen blocks can form cascade lines; these score and clear again until nothing matches,
 		// then play resumes.
-		case Table.EVET_TYPE.COMPLETE_DOWN_BLOCKS:
+		case Table.EVENT_TYPE.COMPLETE_DOWN_BLOCKS:
 			if( table.CollectionRemoveLines() )
 			{
 				// Add point

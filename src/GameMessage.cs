@@ -59,7 +59,7 @@ public class GameMessage : MonoBehaviour
 		// Handlers are removed in OnDisable, so both references must still be set when the object
 		// is disabled.
 		gameMgr.nextLevelEventHandler += new GameManager.NextLevelDelegate(EventNextLevel);
-		table.triggerEventHandler += new Table.TriggerDelegate(EventTabel);
+		table.triggerEventHandler += new Table.TriggerDelegate(EventTable);
 	}
 	
 	/// <summary>
@@ -68,7 +68,7 @@ public class GameMessage : MonoBehaviour
 	private void OnDisable()
 	{
 		gameMgr.nextLevelEventHandler -= new GameManager.NextLevelDelegate(EventNextLevel);
-		table.triggerEventHandler -= new Table.TriggerDelegate(EventTabel);
+		table.triggerEventHandler -= new Table.TriggerDelegate(EventTable);
 	}
 	
 	/// <summary>
@@ -238,10 +238,10 @@ public class GameMessage : MonoBehaviour
 	/// Table 이벤트 핸들러
 	/// </summary>
 	/// <param name="param">테이블 이벤트 정보</param>
-	private void EventTabel(TableEventParam param)
+	private void EventTable(TableEventParam param)
 	{
 		// 라인삭제 상황에서 연속 삭제를 달성했다면...
-		if( param.evetType == Table.EVET_TYPE.COMPLETE_REMOVE_BLOCKS )
+		if( param.eventType == Table.EVENT_TYPE.COMPLETE_REMOVE_BLOCKS )
 		{
 			// nValue is the chain count; 1 or less shows nothing, and 4 or more always shows the
 			// top message.

@@ -22,7 +22,7 @@ public class Gem : Block
 	[HideInInspector] public int levelOfGem = 0;
 	
 	public static float SUM_DELAY_TIME_BY_BOMB = 0f;
-	public static bool CLEAR_ALL_FALG = false;
+	public static bool CLEAR_ALL_FLAG = false;
 	
 	private const float DELAY_TIME_BY_BOMB = 0.2f;
 	
@@ -112,7 +112,7 @@ public class Gem : Block
 		if(levelOfGem > 0)
 		{
 			// Any gem above level 0 raises the shared flag; nothing here lowers it.
-			CLEAR_ALL_FALG = true;
+			CLEAR_ALL_FLAG = true;
 		}
 		
 		BombStar(delayTime);			

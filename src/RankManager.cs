@@ -82,7 +82,7 @@ public class RankManager
 	/// Cap on the number of ranked entries. Add drops the lowest total once the list goes past it,
 	/// and Save writes at most this many.
 	/// </summary>
-	private const int SAVE_RESULT_MIN = 50;
+	private const int SAVE_RESULT_MAX = 50;
 	private const int LAST_RESULT_INDEX = 0;
 	private const int RESULT_INDEX_OFFSET = 1;
 
@@ -144,7 +144,7 @@ public class RankManager
 	{
         // Entries are renumbered from 1 in list order. Keys for higher indexes from an earlier,
         // longer save stay in PlayerPrefs but are never read.
-        int count = Math.Min(items.Count, SAVE_RESULT_MIN);
+        int count = Math.Min(items.Count, SAVE_RESULT_MAX);
         
         PlayerPrefs.SetInt(GetTagOfResultCount(), count);
 		for (int index = 0; index < count; index++)
@@ -166,7 +166,7 @@ public class RankManager
 		// Sorting before trimming makes the dropped entry the lowest total. List.Sort is unstable,
 		// so among equal totals the one dropped is not fixed.
 		Sort();
-		if (items.Count > SAVE_RESULT_MIN)
+		if (items.Count > SAVE_RESULT_MAX)
 		{
 			items.RemoveAt(items.Count - 1);
 		}

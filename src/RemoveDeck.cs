@@ -26,7 +26,7 @@ public class RemoveDeck : MonoBehaviour
 	//  KIND와 지워진 카운트를 기록
 	[HideInInspector] public Dictionary<Block.KIND, int> removedFruitCount = new Dictionary<Block.KIND, int>();
 	// 과일별 배수를 기록
-	public Dictionary<Block.KIND, float> fruiteBonus = new Dictionary<Block.KIND, float>();
+	public Dictionary<Block.KIND, float> fruitBonus = new Dictionary<Block.KIND, float>();
 	
   	// 보석 레벨과 카운트를 기록
 	[HideInInspector] public Dictionary<int, int> removedGemCount = new Dictionary<int, int>();
@@ -78,13 +78,13 @@ public class RemoveDeck : MonoBehaviour
 		started = true;
 		
 		// Per-kind multipliers; kinds missing here make CalculatePointByFruit throw on lookup.
-		fruiteBonus[Block.KIND.StupidApple] = 5f;
-		fruiteBonus[Block.KIND.NoBrainHappy] = 6f;
-		fruiteBonus[Block.KIND.FlyingBanana] = 7f;
-		fruiteBonus[Block.KIND.CrazyOrange] = 8f;
-		fruiteBonus[Block.KIND.Grape] = 10f;
-		fruiteBonus[Block.KIND.TornadoPineapple] = 12f;
-		fruiteBonus[Block.KIND.Watermelon] = 15f;		
+		fruitBonus[Block.KIND.StupidApple] = 5f;
+		fruitBonus[Block.KIND.NoBrainHappy] = 6f;
+		fruitBonus[Block.KIND.FlyingBanana] = 7f;
+		fruitBonus[Block.KIND.CrazyOrange] = 8f;
+		fruitBonus[Block.KIND.Grape] = 10f;
+		fruitBonus[Block.KIND.TornadoPineapple] = 12f;
+		fruitBonus[Block.KIND.Watermelon] = 15f;		
 		
 		removedFruitCount[Block.KIND.StupidApple] = 0;
 		removedFruitCount[Block.KIND.NoBrainHappy] = 0;
@@ -181,7 +181,7 @@ public class RemoveDeck : MonoBehaviour
 			if(entry.Value > 0)
 			{
 				// Example: Grape bonus 10, 3 fruits, level 2 gives 60 points.
-				int point = ScoreManager.Instance.GetPointOfRemovedFruitCount(fruiteBonus[entry.Key], entry.Value, level);
+				int point = ScoreManager.Instance.GetPointOfRemovedFruitCount(fruitBonus[entry.Key], entry.Value, level);
 				
 				// A zero result, e.g. at level 0, adds no entry.
 				if(point > 0)
@@ -201,7 +201,7 @@ public class RemoveDeck : MonoBehaviour
 	
 	public int CalculatePointByFruit(Block.KIND kind, int level)
 	{
-		return ScoreManager.Instance.GetPointOfRemovedFruitCount(fruiteBonus[kind], removedFruitCount[kind], level);
+		return ScoreManager.Instance.GetPointOfRemovedFruitCount(fruitBonus[kind], removedFruitCount[kind], level);
 	}
 	
 	/// <summary>

@@ -326,7 +326,7 @@ public class ScoreManager : MonoBehaviour
 		param.TYPE = EffectScoreParam.Type.SCORE;
 		param.Point = point;
 		param.TimesOfPoint = timesOfPoint;
-		param.Posiiton = pos;
+		param.Position = pos;
 		param.Color = color;
 		param.Scale = scale;
 		param.DelayTime =  delayTime;
@@ -344,7 +344,7 @@ public class ScoreManager : MonoBehaviour
 		AddPoint(param.Point * param.TimesOfPoint);
 		
 		// 이펙트
-		GameObject obj = ObjectPoolManager.Instance.Spawn(effectScoreObj, param.Posiiton);
+		GameObject obj = ObjectPoolManager.Instance.Spawn(effectScoreObj, param.Position);
 						
 		EffectScore effectScore = obj.GetComponent<EffectScore>();		
 		effectScore.SetParam(param);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 [AddComponentMenu("FruitsDash/Table")]
 public class Table : MonoBehaviour {
 
-    public enum EVET_TYPE {
+    public enum EVENT_TYPE {
         COMPLETE = 0,
         COMPLETE_SHUFFLE,
         COMPLETE_EXCHANGE,
@@ -31,9 +31,9 @@ public class Table : MonoBehaviour {
     /// Listeners are raised synchronously, and nothing happens when no handler is attached.
     /// </summary>
     void SetTrigger(TableEventParam param) {
-        Debug.Log("Table SetTrigger evet:" + param.evetType);
+        Debug.Log("Table SetTrigger event:" + param.eventType);
         if (triggerEventHandler != null) {
-            Debug.Log("Table SetTrigger triggerEventHandler:" + param.evetType);
+            Debug.Log("Table SetTrigger triggerEventHandler:" + param.eventType);
             triggerEventHandler(param);
         }
     }
@@ -278,7 +278,7 @@ public class Table : MonoBehaviour {
             }
         }
 
-        StartCoroutine("DoCompleteSuffle");
+        StartCoroutine("DoCompleteShuffle");
     }
 
     List<Block> ExceptBlockAtShuffle(Node node) {
@@ -298,7 +298,7 @@ public class Table : MonoBehaviour {
         return exceptBlocks;
     }
 
-    IEnumerator DoCompleteSuffle() {
+    IEnumerator DoCompleteShuffle() {
 
         bool running = true;
         while (running) {
@@ -308,8 +308,8 @@ public class Table : MonoBehaviour {
             running = IsMovingAnyBlock();
         }
 
-        Debug.Log("Table DoCompleteSuffle");
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_SHUFFLE));
+        Debug.Log("Table DoCompleteShuffle");
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_SHUFFLE));
     }
 
     public void Exchange(Block a, Block b) {
@@ -348,7 +348,7 @@ public class Table : MonoBehaviour {
         }
 
         Debug.Log("Table DoCompleteExchange");
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_EXCHANGE));
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_EXCHANGE));
     }
 
     public void ExchangeCancel() {
@@ -371,7 +371,7 @@ public class Table : MonoBehaviour {
         }
 
         Debug.Log("Table DoCompleteExchangeCancel");
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_EXCHANGE_CANCEL));
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_EXCHANGE_CANCEL));
     }
 
     // Create RemoveLine
@@ -496,7 +496,7 @@ public class Table : MonoBehaviour {
 
                 // For combine gem.
                 if(gem.levelOfGem > 0) {
-                    Gem.CLEAR_ALL_FALG = true;
+                    Gem.CLEAR_ALL_FLAG = true;
                 }
             }
         }
@@ -516,8 +516,8 @@ public class Table : MonoBehaviour {
         }
 
         // Clear all 
-        if (Gem.CLEAR_ALL_FALG) {
-            Gem.CLEAR_ALL_FALG = false;
+        if (Gem.CLEAR_ALL_FLAG) {
+            Gem.CLEAR_ALL_FLAG = false;
 
             for (int column = 0; column < TABLE_COLUMN; column++) {
                 for (int row = 0; row < TABLE_ROW; row++) {
@@ -526,17 +526,17 @@ public class Table : MonoBehaviour {
             }
         }
 
-        TableEventParam eventParam = new TableEventParam(EVET_TYPE.COMPLETE_REMOVE_GEMS, null, 0, Gem.SUM_DELAY_TIME_BY_BOMB);
+        TableEventParam eventParam = new TableEventParam(EVENT_TYPE.COMPLETE_REMOVE_GEMS, null, 0, Gem.SUM_DELAY_TIME_BY_BOMB);
         StartCoroutine("DoCompleteRemoveGems", eventParam);
 
     }
 
     IEnumerator DoCompleteRemoveGems(TableEventParam param) {
 
-        yield return new WaitForSeconds(param.fVlaue);
+        yield return new WaitForSeconds(param.fValue);
 
         Debug.Log("Table DoCompleteRemoveGems");
-        SetTrigger(new TableEventParam(param.evetType, null, 0));
+        SetTrigger(new TableEventParam(param.eventType, null, 0));
     }
 
 
@@ -620,16 +620,16 @@ public class Table : MonoBehaviour {
         float addDelayTime = 0.55f;
         // The finish event waits for the longest bomb delay plus 0.55 s. It carries the running
         // total of removed lines.
-        TableEventParam eventParam = new TableEventParam(EVET_TYPE.COMPLETE_REMOVE_BLOCKS, null, sumOfRemoveLines, maxDelayTime+ addDelayTime);
+        TableEventParam eventParam = new TableEventParam(EVENT_TYPE.COMPLETE_REMOVE_BLOCKS, null, sumOfRemoveLines, maxDelayTime+ addDelayTime);
         StartCoroutine("DoCompleteRemoveBlocks", eventParam);
     }
 
     IEnumerator DoCompleteRemoveBlocks(TableEventParam param) {
 
-        yield return new WaitForSeconds(param.fVlaue);
+        yield return new WaitForSeconds(param.fValue);
 
         Debug.Log("Table DoCompleteRemoveBlocks");
-        SetTrigger(new TableEventParam(param.evetType, null, param.nValue));
+        SetTrigger(new TableEventParam(param.eventType, null, param.nValue));
     }
 
     public void DownBlocks() {
@@ -678,7 +678,7 @@ public class Table : MonoBehaviour {
 
         Debug.Log("Table DoCompleteDownBlocks");
 
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_DOWN_BLOCKS, null, 0));
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_DOWN_BLOCKS, null, 0));
     }
 
     public void Wave() {
@@ -749,7 +749,7 @@ public class Table : MonoBehaviour {
         // After the blocks stop, there is a further 0.3 s pause before listeners are told.
         yield return new WaitForSeconds(0.3f);
 
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_CLEAR_BLOCKS, null, 0));
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_CLEAR_BLOCKS, null, 0));
     }
 
     public List<Block> GetHintableBlocks() {
@@ -1033,7 +1033,7 @@ public class Table : MonoBehaviour {
 
         yield return new WaitForSeconds(0.5f);
 
-        SetTrigger(new TableEventParam(EVET_TYPE.COMPLETE_SHAKE_BLOCKS, null, 0));
+        SetTrigger(new TableEventParam(EVENT_TYPE.COMPLETE_SHAKE_BLOCKS, null, 0));
     }
 
     #endregion Private Methods

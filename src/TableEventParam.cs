@@ -5,35 +5,35 @@ using UnityEngine;
 /// </summary>
 public class TableEventParam
 {
-	public Table.EVET_TYPE evetType;
+	public Table.EVENT_TYPE eventType;
 	public Object obj;
 	public int nValue;
-	public float fVlaue;
+	public float fValue;
 	
 	/// <summary>
 	/// Shorter constructors default obj to null and both values to 0.
 	/// </summary>
-	public TableEventParam( Table.EVET_TYPE evetType)
-		: this(evetType, null, 0, 0)
+	public TableEventParam( Table.EVENT_TYPE eventType)
+		: this(eventType, null, 0, 0)
 	{
 		
 	}
 	
-	public TableEventParam( Table.EVET_TYPE evetType, Object obj)
-		: this(evetType, obj, 0, 0)
+	public TableEventParam( Table.EVENT_TYPE eventType, Object obj)
+		: this(eventType, obj, 0, 0)
 	{
 	}
 	
-	public TableEventParam( Table.EVET_TYPE evetType, Object obj, int nValue)
-		: this(evetType, obj, nValue, 0)
+	public TableEventParam( Table.EVENT_TYPE eventType, Object obj, int nValue)
+		: this(eventType, obj, nValue, 0)
 	{
 	}	
 	
-	public TableEventParam( Table.EVET_TYPE evetType, Object obj, int nValue, float fVlaue)
+	public TableEventParam( Table.EVENT_TYPE eventType, Object obj, int nValue, float fValue)
 	{
-		this.evetType = evetType;
+		this.eventType = eventType;
 		this.obj = obj;
 		this.nValue = nValue;
-		this.fVlaue = fVlaue;
+		this.fValue = fValue;
 	}
 }

@@ -37,17 +37,17 @@ public class UIBackgroundSubTime : UIBackgroundSub
 	{
 		float ratio = remainTime / maxTime;
 		// Each set runs day, evening, night as the time left falls below DAY and then NIGHT.
-		int up;
+		int offset;
 		if (ratio > DAY) {
-			up = 0;
+			offset = 0;
 		} else if (ratio > NIGHT) {
-			up = 1;
+			offset = 1;
 		} else {
-			up = 2;
+			offset = 2;
 		}
 		
-		if (up != set_offset) {
-			set_offset = up;
+		if (offset != set_offset) {
+			set_offset = offset;
 			uiBackground.sprites[prevIndex].Fade(PackedSpriteFade.State.FromCurrentToOut);
 			prevIndex = GetSpriteIndex();
 			uiBackground.sprites[prevIndex].Fade(PackedSpriteFade.State.FromOutToIn);

@@ -61,7 +61,7 @@ public class UIRanking : MonoBehaviour {
 		else {
 			// Old rows are blanked first, since the online scores arrive later through a callback.
 			ClearNullLine();
-			LoadResultItemsFromGamsSocial(gameMode);
+			LoadResultItemsFromGameSocial(gameMode);
 		}
 	}
 	
@@ -106,7 +106,7 @@ public class UIRanking : MonoBehaviour {
 		for(int i=0; i<LINE_MAX; i++) {
 			if(items != null && i<items.Count) {
 				// For global results the date field holds the player's user ID, set in
-				// LoadResultItemsFromGamsSocial.
+				// LoadResultItemsFromGameSocial.
 				if(items[i].date.Length > 0) {
 					lines[i].date.Text = items[i].date;
 				}
@@ -132,7 +132,7 @@ public class UIRanking : MonoBehaviour {
 		Refresh();
 	}
 	
-	void LoadResultItemsFromGamsSocial(Data.Mode mode)
+	void LoadResultItemsFromGameSocial(Data.Mode mode)
 	{
 		// Input stays locked until the scores callback runs; if it never runs, input stays locked.
 		UIManager.instance.LockInput();
