@@ -149,18 +149,18 @@ public class UIHUD : MonoBehaviour {
 		if(Data.Instance.GameMode == Data.Mode.TIMEOUT1
 			|| Data.Instance.GameMode == Data.Mode.TIMEOUT2
 			|| Data.Instance.GameMode == Data.Mode.TIMEOUT3) {
-			Vector3 eulerAngle = uiTop.screenPos;
+			Vector3 topPos = uiTop.screenPos;
 			// Timed-out modes have no level panel, so the top bar is pushed further off its
 			// anchor.
-			eulerAngle.x = -70;
-			uiTop.screenPos = eulerAngle;
+			topPos.x = -70;
+			uiTop.screenPos = topPos;
 			uiTop.PositionOnScreen();
 		}
 		
-		Vector3 e = uiBottom.screenPos;
+		Vector3 bottomPos = uiBottom.screenPos;
 		// Bottom bar sits at 10% of screen height, e.g. 192 pixels on a 1920-pixel screen.
-		e.y = (Screen.height*10)/100;
-		uiBottom.screenPos = e;
+		bottomPos.y = (Screen.height*10)/100;
+		uiBottom.screenPos = bottomPos;
 		uiBottom.PositionOnScreen();
 	}
 	
